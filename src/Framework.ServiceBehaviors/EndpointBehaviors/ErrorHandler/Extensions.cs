@@ -1,0 +1,15 @@
+namespace Framework.ServiceBehaviors.EndpointBehaviors.ErrorHandler
+{
+    internal static class Extensions
+    {
+        public static string Sanitize(this string value)
+        {
+            if (value == null)
+            {
+                return null;
+            }
+            var safe = Microsoft.Security.Application.Sanitizer.GetSafeHtmlFragment(value);
+            return safe;
+        }
+    }
+}
