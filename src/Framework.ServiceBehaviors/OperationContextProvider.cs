@@ -99,12 +99,12 @@ namespace Framework.ServiceBehaviors
             ServicesSection services = ConfigurationManager.GetSection("system.serviceModel/services") as ServicesSection;
             if (services == null || services.Services == null) return null;
 
-            string name2 = typeof(T).FullName;
+            string contractName = typeof(T).FullName;
             foreach(ServiceElement service in services.Services)
             {
                 foreach(ServiceEndpointElement endpoint in service.Endpoints)
                 {
-                    if(endpoint.Contract == name2)
+                    if(endpoint.Contract == contractName)
                     {
                         if(name == null || endpoint.Name == name)
                         {
