@@ -34,8 +34,7 @@ namespace Framework.ServiceBehaviors
             {
                 foreach (var operation in ep.Contract.Operations) 
                 {
-                    var behaviors = operation.Behaviors;
-                    if (!behaviors.Any(x => x.GetType() == GetOperationBehaviorType())) {
+                    if (!operation.Behaviors.Any(x => x.GetType() == GetOperationBehaviorType())) {
                         operation.Behaviors.Add(GetOperationBehavior(Rethrows));
                     }
                 }

@@ -8,8 +8,7 @@ namespace Framework.ServiceBehaviors.EndpointBehaviors.ErrorHandler
             {
                 return null;
             }
-            var safe = Microsoft.Security.Application.Sanitizer.GetSafeHtmlFragment(value);
-            return safe;
+            return Microsoft.Security.Application.Sanitizer.GetSafeHtmlFragment(value);
         }
     }
 }
