@@ -34,7 +34,7 @@ namespace Framework.ServiceBehaviors.EndpointBehaviors.ErrorHandler
                 : Message.CreateMessage(version, null, new JsonErrorBodyWriter(error.Message));
 
             fault.Properties.Add(HttpResponseMessageProperty.Name, httpResponseProperty);
-            fault.Properties.Add("WebBodyFormatMessageProperty", isXml
+            fault.Properties.Add(WebBodyFormatMessageProperty.Name, isXml
                                                                 ? new WebBodyFormatMessageProperty(WebContentFormat.Xml) 
                                                                 : new WebBodyFormatMessageProperty(WebContentFormat.Json));
         }
